@@ -2,12 +2,14 @@
 // the Photos viewer's "apps..." menu does, then taps, presses Back and prints the screen as told
 // by the lines of standard input.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using Microsoft.Phone.Controls;
+using Microsoft.Phone.Shell;
 using PictureInformationViewer;
 
 namespace PhoneHost
@@ -35,9 +37,9 @@ namespace PhoneHost
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
-                    var bar = ((PhoneApplicationPage)app.RootFrame.Content).ApplicationBar;
-                    var item = bar.Buttons.Concat(bar.MenuItems).FirstOrDefault(i => i.Text == line.Trim());
-                    if (line.Trim() == "back")
+                    string command = line.Trim();
+                    ApplicationBarMenuItem item = AppBar(app.RootFrame).FirstOrDefault(i => i.Text == command);
+                    if (command == "back")
                     {
                         app.RootFrame.PressBack();
                     }
@@ -60,6 +62,13 @@ namespace PhoneHost
             return 0;
         }
 
+        // The app bar's buttons, then its menu items.
+        private static IEnumerable<ApplicationBarMenuItem> AppBar(PhoneApplicationFrame frame)
+        {
+            ApplicationBar bar = ((PhoneApplicationPage)frame.Content).ApplicationBar;
+            return bar.Buttons.Concat(bar.MenuItems);
+        }
+
         private static void Print(object element)
         {
             switch (element)
@@ -67,8 +76,7 @@ namespace PhoneHost
                 case PhoneApplicationFrame frame:
                     Console.WriteLine("----");
                     Print(frame.Content);
-                    var bar = ((PhoneApplicationPage)frame.Content).ApplicationBar;
-                    Console.WriteLine("App bar: " + string.Join(", ", bar.Buttons.Concat(bar.MenuItems).Select(i => i.Text)) + ", back");
+                    Console.WriteLine("App bar: " + string.Join(", ", AppBar(frame).Select(i => i.Text)) + ", back");
                     break;
                 case Pivot pivot:
                     Console.WriteLine(pivot.Title);
