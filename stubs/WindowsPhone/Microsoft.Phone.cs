@@ -32,13 +32,17 @@ namespace Microsoft.Phone.Controls
             {
                 string[] parts = source.OriginalString.TrimStart('/').Split('?', 2);
                 var assembly = Application.Current.GetType().Assembly;
-                Stream xaml = assembly.GetManifestResourceStream(parts[0]);
-                if (xaml == null)
+                XDocument xaml;
+                using (Stream stream = assembly.GetManifestResourceStream(parts[0]))
                 {
-                    NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(source, new InvalidOperationException("No page " + parts[0])));
-                    return;
+                    if (stream == null)
+                    {
+                        NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(source, new InvalidOperationException("No page " + parts[0])));
+                        return;
+                    }
+                    xaml = XDocument.Load(stream);
                 }
-                Type type = assembly.GetType((string)XDocument.Load(xaml).Root.Attribute(Application.Xaml + "Class"));
+                Type type = assembly.GetType((string)xaml.Root.Attribute(Application.Xaml + "Class"));
                 var page = (PhoneApplicationPage)Activator.CreateInstance(type);
                 page.NavigationContext = new NavigationContext((parts.Length > 1 ? parts[1] : "")
                     .Split('&', StringSplitOptions.RemoveEmptyEntries)
@@ -46,8 +50,9 @@ namespace Microsoft.Phone.Controls
                     .ToDictionary(pair => Uri.UnescapeDataString(pair[0]), pair => Uri.UnescapeDataString(pair.Length > 1 ? pair[1] : "")));
                 Content = page;
                 CurrentSource = source;
-                page.OnNavigatedTo(new NavigationEventArgs(page, source));
-                Navigated?.Invoke(this, new NavigationEventArgs(page, source));
+                var navigated = new NavigationEventArgs(page, source);
+                page.OnNavigatedTo(navigated);
+                Navigated?.Invoke(this, navigated);
             });
             return true;
         }
