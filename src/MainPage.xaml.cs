@@ -23,6 +23,11 @@ namespace PictureInformationViewer
         private bool _isFromExtension = true;
 
         /// <summary>
+        /// 选择图片的任务。页面构造时即订阅 Completed，程序被逻辑删除后返回时仍能收到所选图片。
+        /// </summary>
+        private readonly PhotoChooserTask _photoChooserTask = new PhotoChooserTask();
+
+        /// <summary>
         /// 初始化 MainPage 类的新实例。
         /// </summary>
         public MainPage()
@@ -30,6 +35,7 @@ namespace PictureInformationViewer
             // Builds the pivot, image and text blocks from MainPage.xaml; every named control used
             // below is null until this runs.
             InitializeComponent();
+            _photoChooserTask.Completed += new EventHandler<PhotoResult>(photoChooserTask_Completed);
         }
 
         /// <summary>
@@ -48,9 +54,12 @@ namespace PictureInformationViewer
                 using(MediaLibrary library = new MediaLibrary())
                 {
                     // Disposing the library at the end of the using block ends the lifetime of the
-                    // picture too, so the stream is read inside the block.
+                    // picture too, so the stream is read and closed inside the block.
                     Picture picture = library.GetPictureFromToken(token);
-                    LoadPictureInformation(picture.GetImage(), picture.Name);
+                    using (Stream image = picture.GetImage())
+                    {
+                        LoadPictureInformation(image, picture.Name);
+                    }
                 }
             }
 
@@ -129,9 +138,9 @@ namespace PictureInformationViewer
                 this.textBlock_Make.Text = jpegInfo.Make + space;
                 this.textBlock_Model.Text = jpegInfo.Model + space;
                 // The exposure time is in seconds and is shown as the reciprocal, truncated, for
-                // example 0.008 s gives 1/125. An exposure of 0 yields an infinite double, and the
-                // int cast of that is not a meaningful count.
-                this.textBlock_ExposureTime.Text = string.Format("1/{0} 秒", (int)(1 / jpegInfo.ExposureTime));
+                // example 0.008 s gives 1/125. An exposure of 0, as when the tag is missing, shows the
+                // space alone.
+                this.textBlock_ExposureTime.Text = jpegInfo.ExposureTime == 0 ? space : string.Format("1/{0} 秒", (int)(1 / jpegInfo.ExposureTime));
                 this.textBlock_FNumber.Text = string.Format("f/{0}", jpegInfo.FNumber);
                 this.textBlock_Flash.Text = jpegInfo.Flash.ToFriendlyString() + space;
                 // Each GPS array holds degrees, minutes and seconds in that order. Only the
@@ -150,10 +159,8 @@ namespace PictureInformationViewer
         /// <param name="e">事件数据。</param>
         private void applicationBarIconButton_SelectPicture_Click(object sender, EventArgs e)
         {
-            PhotoChooserTask photoChooserTask = new PhotoChooserTask();
-            photoChooserTask.Completed += new EventHandler<PhotoResult>(photoChooserTask_Completed);
-            photoChooserTask.ShowCamera = true;
-            photoChooserTask.Show();
+            _photoChooserTask.ShowCamera = true;
+            _photoChooserTask.Show();
         }
 
         /// <summary>
@@ -179,7 +186,10 @@ namespace PictureInformationViewer
 
             this.Dispatcher.BeginInvoke(() => 
             {
-                LoadPictureInformation(e.ChosenPhoto, Path.GetFileName(e.OriginalFileName));
+                using (e.ChosenPhoto)
+                {
+                    LoadPictureInformation(e.ChosenPhoto, Path.GetFileName(e.OriginalFileName));
+                }
 
                 // After a photo is picked, a later OnNavigatedTo will not reload the extension
                 // token's picture over the user's choice.

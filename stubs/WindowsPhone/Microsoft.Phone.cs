@@ -188,18 +188,33 @@ namespace Microsoft.Phone.Tasks
 
     public class PhotoChooserTask
     {
+        // The tasks created since the app was last tombstoned.
+        private static readonly List<PhotoChooserTask> Created = new List<PhotoChooserTask>();
+
+        public PhotoChooserTask()
+        {
+            Created.Add(this);
+        }
+
         public bool ShowCamera { get; set; }
 
         public event EventHandler<PhotoResult> Completed;
 
         /// <summary>
         /// The photo chooser: reads a picture's path from standard input, where an empty line
-        /// cancels, then returns to the page and raises Completed.
+        /// cancels, then returns to the page and raises Completed. A line "tombstone" before the
+        /// path ends the app while the chooser is open: the page is built anew on return, and
+        /// Completed is raised on the tasks created since, as the phone does.
         /// </summary>
         public void Show()
         {
-            Console.WriteLine("Photo chooser: a picture's path, or an empty line to cancel:");
+            Console.WriteLine("Photo chooser: a picture's path, or an empty line to cancel (\"tombstone\" first ends the app meanwhile):");
             string path = Console.ReadLine();
+            bool tombstoned = path == "tombstone";
+            if (tombstoned)
+            {
+                path = Console.ReadLine();
+            }
             var result = new PhotoResult();
             if (!string.IsNullOrEmpty(path))
             {
@@ -213,8 +228,16 @@ namespace Microsoft.Phone.Tasks
                     result.Error = exception;
                 }
             }
-            ((Microsoft.Phone.Controls.PhoneApplicationFrame)Application.Current.RootVisual).Return();
-            Application.Run(() => Completed?.Invoke(this, result));
+            var frame = (Microsoft.Phone.Controls.PhoneApplicationFrame)Application.Current.RootVisual;
+            if (!tombstoned)
+            {
+                frame.Return();
+                Application.Run(() => Completed?.Invoke(this, result));
+                return;
+            }
+            Created.Clear();
+            frame.Navigate(frame.CurrentSource);
+            Created.ForEach(task => Application.Run(() => task.Completed?.Invoke(task, result)));
         }
     }
 }

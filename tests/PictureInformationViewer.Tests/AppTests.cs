@@ -79,18 +79,22 @@ namespace PictureInformationViewer.Tests
         public void ChoosePhoto()
         {
             string chosen = Write("chosen.jpg", File.ReadAllBytes(Photo));
-            App app = Start("/MainPage.xaml?token=" + Uri.EscapeDataString(Photo), chosen, "", Path.Combine(folder, "missing.jpg"));
+            App app = Start("/MainPage.xaml?token=" + Uri.EscapeDataString(Photo), chosen, "tombstone", Write("later.jpg", File.ReadAllBytes(Photo)), "", Path.Combine(folder, "missing.jpg"));
 
             Choose(app);
             Assert.Equal("chosen.jpg ", Field(app, "FileName"));
+
+            // Tombstoned while the chooser is open: the page built anew still gets the choice.
+            Choose(app);
+            Assert.Equal("later.jpg ", Field(app, "FileName"));
 
             // Cancelled: the page is navigated to again, and the token's photo is not reloaded.
             Choose(app);
-            Assert.Equal("chosen.jpg ", Field(app, "FileName"));
+            Assert.Equal("later.jpg ", Field(app, "FileName"));
 
             Choose(app);
             Assert.Contains("【错误】", output.ToString());
-            Assert.Equal("chosen.jpg ", Field(app, "FileName"));
+            Assert.Equal("later.jpg ", Field(app, "FileName"));
         }
 
         [Fact]
@@ -129,9 +133,9 @@ namespace PictureInformationViewer.Tests
 
             Choose(app);
             Assert.Equal(
-                new[] { "plain.jpg ", "16", "8", "未定义 ", "0", "未定义 ", " ", " ", "f/0", "无 ", "0°0′0.00″", "0°0′0.00″", "未知 ", "未知 " },
+                new[] { "plain.jpg ", "16", "8", "未定义 ", "0", "未定义 ", " ", " ", " ", "f/0", "无 ", "0°0′0.00″", "0°0′0.00″", "未知 ", "未知 " },
                 new[] { "FileName", "Width", "Height", "Orientation", "XResolution", "ResolutionUnit", "DateTime", "Make",
-                    "FNumber", "Flash", "GpsLatitude", "GpsLongitude", "GpsLatitudeRef", "GpsLongitudeRef" }.Select(name => Field(app, name)));
+                    "ExposureTime", "FNumber", "Flash", "GpsLatitude", "GpsLongitude", "GpsLatitudeRef", "GpsLongitudeRef" }.Select(name => Field(app, name)));
         }
 
         [Fact]
